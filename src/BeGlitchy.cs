@@ -1,19 +1,7 @@
 using BepInEx;
 using HarmonyLib;
-using BepInEx.Configuration;
 using UnityEngine;
-using TMPro;
-using System.Runtime.Remoting.Messaging;
-using GlobalEnums;
-using UnityEngine.UI;
 using System.Linq.Expressions;
-using InControl;
-using static PrefabObject;
-using GlobalSettings;
-using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
-using static UnityEngine.EventSystems.EventTrigger;
-using TMProOld;
 
 namespace BrireRen
 {

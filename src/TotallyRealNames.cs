@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BepInEx;
 using DDPlugin;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace BrireRen
 {
