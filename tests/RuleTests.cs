@@ -9,6 +9,7 @@ using BrireRen.Skillset;
 using BrireRen.StupidUtility;
 using BrireRen.ZALDAVIO;
 using HarmonyLib;
+using Landfall.TABS;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -22,8 +23,8 @@ public class RuleTests : Battle {
 		Hax hax = Hacker(new HeatVisionShots());
 		Enemy(5f).data.Dead = true;
 		hax.existanceBlacklist.Add(Enemy(6f));
-		archer.Spawn(new Vector3(7f, 0f, 0f), Quaternion.identity, Landfall.TABS.Team.Red);
-		Landfall.TABS.Unit target = Enemy(30f);
+		archer.Spawn(new Vector3(7f, 0f, 0f), Quaternion.identity, Team.Red);
+		Unit target = Enemy(30f);
 		Frame.Step();
 		Assert.Same(target, hax.shortest);
 	}
@@ -66,7 +67,7 @@ public class RuleTests : Battle {
 	public void SoulDevouringEndsItsChainBySweepingOneUnitForEveryTwoSoulsAboveThree() {
 		SoulConsumption soul = new SoulConsumption { soulsConsumed = 4, repeats = 7 };
 		Hax hax = Hacker(soul);
-		Landfall.TABS.Unit first = Enemy(10f), second = Enemy(20f), third = Enemy(30f);
+		Unit first = Enemy(10f), second = Enemy(20f), third = Enemy(30f);
 		hax.performingSkill = hax.StartCoroutine(soul.Perform(hax));
 		for (int frame = 0; frame < 600 && hax.performingSkill != null; frame++) {
 			Frame.Step();
