@@ -329,7 +329,8 @@ namespace UnityEngine {
 	/// <summary>
 	/// Not the engine's API: one frame of the engine's loop, for the example and the tests. Time
 	/// moves on, new behaviours get Start, live ones Update, coroutines whose wait is over go on
-	/// (null and WaitForEndOfFrame wait one frame), and rigidbodies move by their velocity, slowed by their drag.
+	/// (null and WaitForEndOfFrame wait one frame), and rigidbodies move by their velocity,
+	/// slowed by their drag.
 	/// </summary>
 	public static class Frame {
 		public static void Step(float deltaTime = 1f / 60f) {
