@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using BrireRen.Legacy;
 using BrireRen.Skillset;
 using BrireRen.StupidUtility;
@@ -61,13 +62,10 @@ namespace BrireRen {
 		}
 
 		private void Update() {
-			shortest = null;
-			foreach (Unit unit in FindObjectsOfType<Unit>()) {
-				if (unit.Team == mySpecificTeam || unit.data.Dead || existanceBlacklist.Contains(unit)) continue;
-				if (shortest == null || Vector3.Distance(unit.data.mainRig.position, data.mainRig.position) < Vector3.Distance(shortest.data.mainRig.position, data.mainRig.position)) {
-					shortest = unit;
-				}
-			}
+			shortest = FindObjectsOfType<Unit>()
+				.Where(unit => unit.Team != mySpecificTeam && !unit.data.Dead && !existanceBlacklist.Contains(unit))
+				.OrderBy(unit => Vector3.Distance(unit.data.mainRig.position, data.mainRig.position))
+				.FirstOrDefault();
 			if (shortest == null || performingSkill != null) return;
 
 			HackSkill skill = skills[Random.Range(0, skills.Count)];
