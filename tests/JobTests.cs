@@ -80,12 +80,21 @@ public class JobTests : Battle {
 	}
 
 	[Fact]
-	public void SoulDevouringKillsItsTarget() {
-		Hacker(new SoulConsumption());
+	public void SoulDevouringKillsItsTargetAndEndsWhenNoEnemyIsLeft() {
+		Hax hax = Hacker(new SoulConsumption());
 		Unit victim = Enemy(10f);
 		Run(0.5f);
 		Assert.True(victim.data.Dead);
 		Assert.False(victim == null);
+		Run(2f);
+		Assert.Null(hax.performingSkill);
+
+		// The last victim removed during its trail.
+		victim = Enemy(10f);
+		Run(0.4f);
+		victim.DestroyUnit();
+		Run(2f);
+		Assert.Null(hax.performingSkill);
 	}
 
 	[Fact]

@@ -56,10 +56,12 @@ namespace BrireRen.Skillset
                 while(seconds < 0.2f)
                 {
                     // A destroyed victim is swapped for the current nearest unit so the trail can
-                    // still be drawn.
+                    // still be drawn; with none left the trail ends.
                     if(victim == null)
                     {
                         victim = hacks.shortest;
+                        if(victim == null)
+                            break;
                     }
                     var diff = hacks.data.mainRig.transform.position - victim.data.mainRig.position;
                     // Over four steps the wave moves from the victim toward this unit: offsets 0,
@@ -68,7 +70,8 @@ namespace BrireRen.Skillset
                     seconds += .05f;
                     yield return new WaitForSeconds(.05f);
                 }
-                Shockwave.NewShockwave(hacks.data.mainRig.transform.position, Quaternion.LookRotation(hacks.shortest.data.mainRig.position - hacks.data.mainRig.transform.position), 1f, Color.black, true, 3f);
+                if(victim != null)
+                    Shockwave.NewShockwave(hacks.data.mainRig.transform.position, Quaternion.LookRotation(victim.data.mainRig.position - hacks.data.mainRig.transform.position), 1f, Color.black, true, 3f);
                 this.soulsConsumed++;
                 yield return new WaitForSeconds(1.2f);
             }
