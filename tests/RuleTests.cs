@@ -41,14 +41,20 @@ public class RuleTests : Battle {
 	}
 
 	[Fact]
-	public void RepeatsNeedFunAboveOneStopAtMaxRepeatsAndEndAtMinusOne() {
+	public void RepeatsNeedATargetAndFunAboveOneStopAtMaxRepeatsAndEndAtMinusOne() {
 		Hax hax = new GameObject("Hacker").AddComponent<Hax>();
+		HeatVisionShots shots = new HeatVisionShots { repeats = 3 };
+		shots.Finisher(hax);
+		Assert.Equal(-1, shots.repeats);
+		Assert.Null(hax.performingSkill);
+
+		hax.shortest = Enemy(10f);
 		Dull dull = new Dull();
 		dull.Finisher(hax);
 		Assert.Equal(-1, dull.repeats);
 		Assert.Null(hax.performingSkill);
 
-		HeatVisionShots shots = new HeatVisionShots { repeats = 3 };
+		shots.repeats = 3;
 		shots.Finisher(hax);
 		Assert.Equal(4, shots.repeats);
 		Assert.NotNull(hax.performingSkill);

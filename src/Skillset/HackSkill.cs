@@ -28,11 +28,11 @@ namespace BrireRen.Skillset {
 		}
 
 		/// <summary>
-		/// Called at the end of Perform: while repeats is under MaxRepeats the skill goes again
-		/// with chance Fun - 1, otherwise the chain ends with repeats at -1.
+		/// Called at the end of Perform: while repeats is under MaxRepeats and a target is left the
+		/// skill goes again with chance Fun - 1, otherwise the chain ends with repeats at -1.
 		/// </summary>
 		public virtual void Finisher(Hax hacks) {
-			if (repeats < MaxRepeats && UnityEngine.Random.value < (Fun - 1f)) {
+			if (hacks.shortest != null && repeats < MaxRepeats && UnityEngine.Random.value < (Fun - 1f)) {
 				this.Use(hacks, true);
 				this.repeats++;
 			} else this.repeats = -1;
