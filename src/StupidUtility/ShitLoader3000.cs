@@ -165,13 +165,14 @@ namespace BrireRen.StupidUtility {
 			int offset = FindAudioDataChunkOffset(wavFile);
 
 			// convert to a float[]
-			int count = (wavFile.Length - offset) / 2; // 2 bytes per sample (16 bit sound)
+			// The data chunk's size field bounds the samples, so chunks after it are not read.
+			int count = (int)Math.Min(BitConverter.ToUInt32(wavFile, offset - 4), (uint)(wavFile.Length - offset)) / 2; // 2 bytes per sample (16 bit sound)
 			// For example, 88200 data bytes give 44100 samples, which is 22050 frames per channel
 			// in stereo.
 			float[] audioData = new float[count];
 
 			int index = 0;
-			for (int i = offset; i < wavFile.Length; i += 2)
+			for (int i = offset; index < count; i += 2)
 				audioData[index++] = (float)BitConverter.ToInt16(wavFile, i) / (float)32768; // convert to float
 
 			// create AudioClip
