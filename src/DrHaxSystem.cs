@@ -13,15 +13,8 @@ namespace BrireRen {
 
 		static ManualLogSource logSource = BepInEx.Logging.Logger.CreateLogSource("BrireRen");
 
-		/// <summary>
-		/// The level is a number in the mod loader's numbering, so 2 is an error.
-		/// </summary>
-		public static void Log(int level, object text) {
-			logSource.Log((LogLevel)level, text);
-		}
-
 		public static void Log(Legacy.LogLevel level, object text) {
-			Log((int)level, text);
+			logSource.Log((LogLevel)level, text);
 		}
 	}
 }

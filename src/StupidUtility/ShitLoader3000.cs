@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrireRen.Legacy;
 using Landfall.TABS;
 using Landfall.TABS.GameMode;
 using UnityEngine;
@@ -25,7 +26,7 @@ namespace BrireRen.StupidUtility {
 			System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 			using (System.IO.Stream file = thisExe.GetManifestResourceStream(ClassPath)) {
 				if(file == null) {
-					DrHaxSystem.Log(2, "Failed to load Texture2D: " + ClassPath);
+					DrHaxSystem.Log(LogLevel.Error, "Failed to load Texture2D: " + ClassPath);
 					return null;
 				}
 				// A single Read is trusted to fill the whole buffer.
@@ -60,7 +61,7 @@ namespace BrireRen.StupidUtility {
 			System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 			using (System.IO.Stream file = thisExe.GetManifestResourceStream(ClassPath)) {
 				if (file == null) {
-					DrHaxSystem.Log(2, "Failed to load Image: " + ClassPath);
+					DrHaxSystem.Log(LogLevel.Error, "Failed to load Image: " + ClassPath);
 					return null;
 				}
 				byte[] imageData = new byte[file.Length];
@@ -87,7 +88,7 @@ namespace BrireRen.StupidUtility {
 			System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 			using (System.IO.Stream file = thisExe.GetManifestResourceStream(ClassPath)) {
 				if (file == null) {
-					DrHaxSystem.Log(2, "Failed to load Wav Sound: " + ClassPath);
+					DrHaxSystem.Log(LogLevel.Error, "Failed to load Wav Sound: " + ClassPath);
 					return null;
 				}
 				byte[] soundData = new byte[file.Length];
