@@ -54,9 +54,7 @@ namespace BrireRen.StupidUtility {
 			if (assetChace.TryGetValue(ClassPath, out object result)) {
 				Texture2D outputT2D = (Texture2D)result;
 
-				Sprite outputSprite = Sprite.Create(outputT2D, new Rect(0.0f, 0.0f, outputT2D.width, outputT2D.height), (Vector2)pivot, PPU);
-
-				return outputSprite;
+				return Sprite.Create(outputT2D, new Rect(0.0f, 0.0f, outputT2D.width, outputT2D.height), (Vector2)pivot, PPU);
 			}
 			System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 			using (System.IO.Stream file = thisExe.GetManifestResourceStream(ClassPath)) {
@@ -71,9 +69,7 @@ namespace BrireRen.StupidUtility {
 				outputT2D.LoadImage(imageData);
 				if (!assetChace.ContainsKey(ClassPath)) assetChace.Add(ClassPath, outputT2D);
 
-				Sprite outputSprite = Sprite.Create(outputT2D, new Rect(0.0f, 0.0f, outputT2D.width, outputT2D.height), (Vector2)pivot, PPU);
-
-				return outputSprite;
+				return Sprite.Create(outputT2D, new Rect(0.0f, 0.0f, outputT2D.width, outputT2D.height), (Vector2)pivot, PPU);
 			}
 		}
 
@@ -161,7 +157,6 @@ namespace BrireRen.StupidUtility {
 		public static AudioClip AudioClipFromWAVBytes(byte[] wavFile, string clipName = "loadedClip(copy)") {
 			int channels = BitConverter.ToInt16(wavFile, 22);
 			int frequency = BitConverter.ToInt32(wavFile, 24);
-			int byterate = BitConverter.ToInt32(wavFile, 28);
 
 			int offset = FindAudioDataChunkOffset(wavFile);
 
@@ -174,7 +169,7 @@ namespace BrireRen.StupidUtility {
 
 			int index = 0;
 			for (int i = offset; index < count; i += 2)
-				audioData[index++] = (float)BitConverter.ToInt16(wavFile, i) / (float)32768; // convert to float
+				audioData[index++] = BitConverter.ToInt16(wavFile, i) / 32768f; // convert to float
 
 			// create AudioClip
 			var clip = AudioClip.Create(clipName, count / channels, channels, frequency, false);

@@ -28,8 +28,7 @@ namespace BrireRen.VFX {
 			laserScript.lifeLeft = laserScript.life;
 			// A Unity capsule is two units tall at scale 1, so a Y scale of half the distance
 			// spans the whole distance.
-			Vector3 localScale = new Vector3(scale, length, scale);
-			asset.transform.localScale = localScale;
+			asset.transform.localScale = new Vector3(scale, length, scale);
 			return laserScript;
 		}
 		private void Update() {
@@ -43,8 +42,7 @@ namespace BrireRen.VFX {
 			else {
 				// Only the width shrinks, so lifeLeft / life running from 1 to 0 thins the beam
 				// while its length stays fixed.
-				Vector3 localScale = new Vector3(scale * (lifeLeft / life), transform.localScale.y, scale * (lifeLeft / life));
-				transform.localScale = localScale;
+				transform.localScale = new Vector3(scale * (lifeLeft / life), transform.localScale.y, scale * (lifeLeft / life));
 			}
 		}
 	}
