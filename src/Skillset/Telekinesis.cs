@@ -32,11 +32,10 @@ namespace BrireRen.Skillset
                 seconds += Time.deltaTime;
                 yield return null;
             }
-            // A pull that ran the full time lifts repeats to 8, which ends the chain at
-            // MaxRepeats.
+            // A pull that ran the full time lifts repeats to MaxRepeats, which ends the chain.
             if(seconds > 4.9f)
             {
-                this.repeats = 8;
+                this.repeats = (int)MaxRepeats;
             }
             hacks.performingSkill = null;
             Finisher(hacks);
