@@ -1,5 +1,5 @@
 // The host's part: plays the mod loader and the game around the mod for about a minute of battle,
-// so the plug-in starts and the hacker's jobs run, then prints how the battle ended.
+// so the plug-in starts and the hacker uses its skills, then prints how the battle ended.
 using System;
 using System.Collections.Generic;
 using System.Linq;

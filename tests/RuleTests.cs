@@ -15,7 +15,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The rules, branches and error paths that the jobs rest on.
+/// The rules, branches and error paths that the mod rests on.
 /// </summary>
 public class RuleTests : Battle {
 	[Fact]

@@ -9,9 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the plug-in and Hax as the game joins them.
+/// One test for each thing the mod does, through the plug-in and Hax as the game joins them.
 /// </summary>
-public class JobTests : Battle {
+public class FeatureTests : Battle {
 	[Fact]
 	public void PluginColoursTheHackersClothesButNotThoseMarkedDont() {
 		Hax hax = Hacker();
